@@ -4,6 +4,11 @@ using UnityEngine.UI;
 
 using UnityEngine.EventSystems;
 
+public enum GameStatus
+{
+	MainMenu, PlayingTrack, TrackOver
+}
+
 public class MainController : MonoBehaviour {
 
 	public Camera mainCamera;

@@ -1,6 +1,6 @@
 public enum TrackOfferType
 {
-	Redeemable = 0, UnlockWithAds = 1, Download = 2
+	Redeemable = 0, UnlockWithAds = 1, Download = 2, Free = 3
 }
 
 public class TrackInfo

@@ -2,6 +2,14 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
+public enum TextType {
+	Digit, LowerAlphabet, UpperAlphabet
+}
+
+public enum TextDirection {
+	left, center
+}
+
 public class CharSpriteInfo {
 	public Sprite	charSprite;
 	public float	width;
