@@ -81,4 +81,80 @@ public class GameTests {
 		Assert.Contains("text \"The ad was skipped before end\"", screen);
 		Assert.Contains("menu panel up: unlock menu", screen);
 	}
+
+	[Fact]
+	public void aTappedTrackRunsToItsEndAndCloseBringsBackTheMenu() {
+		GameScene scene = startGame();
+		press(scene, "next", 3);
+		Assert.Contains("menu panel up: none; shows: stop, pause, touch panel", scene.command("play"));
+		string screen = "";
+		int tapCount = 0;
+		for (; tapCount < 60 && !screen.Contains("track over image"); tapCount++) {
+			screen = scene.command("tap 540");
+		}
+		Assert.Contains("menu panel up: none; shows: close, track over image", screen);
+		Assert.DoesNotContain("blocks:", screen);
+		// a tap sounds one block at most; the blocks nobody tapped left at the bottom
+		Assert.InRange(scene.soundedNotes.Count, tapCount / 2, tapCount);
+		Assert.Contains("\"The Flea Waltz\" at (0, 150)", scene.command("close"));
+	}
+
+	[Fact]
+	public void autoPlaySoundsAFreeTracksNotesInOrderToItsEnd() {
+		GameScene scene = startGame();
+		press(scene, "next", 3);
+		Assert.Contains("menu panel up: none; shows: stop, pause, auto play mark", scene.command("auto"));
+		Assert.Contains("shows: close, track over image", scene.command("wait 15"));
+		TrackFactor trackFactor = MusicTrackManager.getTrackFactor(3);
+		Assert.Equal(trackFactor.musicData.OrderBy(pair => pair.Key).SelectMany(pair => pair.Value).Select(code => ((SC)code).ToString()), scene.soundedNotes);
+	}
+
+	static string blocksOf(string screen) {
+		return screen.Substring(screen.IndexOf("blocks:"));
+	}
+
+	[Fact]
+	public void pauseHoldsTheBlocksResumeMovesThemOnAndStopEndsTheTrack() {
+		GameScene scene = startGame();
+		scene.command("play");
+		string pausedBlocks = blocksOf(scene.command("pause"));
+		Assert.Equal(pausedBlocks, blocksOf(scene.command("wait 2")));
+		Assert.NotEqual(pausedBlocks, blocksOf(scene.command("resume")));
+		string screen = scene.command("stop");
+		Assert.Contains("menu panel up: main menu", screen);
+		Assert.Contains("\"LOVE'S GREETING\" at (0, 150)", screen);
+		Assert.DoesNotContain("blocks:", screen);
+	}
+
+	static GameScene startTrack(Dictionary<int, List<int>> musicData, float tickTime, bool isAutoPlay) {
+		GameScene scene = startGame();
+		HashSet<SC> scSet = musicData.Values.SelectMany(codes => codes).Where(code => code < 1000).Select(code => (SC)code).ToHashSet();
+		scene.mainController.soundManager.prepareAudioClips(scSet);
+		scene.mainController.soundBlockManager.startTrack(new TrackFactor(tickTime, 1f, musicData.Keys.Max(), musicData, scSet), 1f, isAutoPlay);
+		return scene;
+	}
+
+	[Fact]
+	public void aTapSoundsTheLowestRowFirstAndInItTheBlockNearestIt() {
+		GameScene scene = startTrack(new Dictionary<int, List<int>> { [0] = new List<int> { 60, 64 }, [2] = new List<int> { 67 } }, 0.25f, false);
+		scene.run(0.8f);
+		press(scene, "tap 1080", 3);
+		Assert.Equal(new[] { "E4", "C4", "G4" }, scene.soundedNotes);
+	}
+
+	[Fact]
+	public void aTempoCodeSetsThePaceOnceItsTickReachesTheHitLine() {
+		Dictionary<int, List<int>> musicData = Enumerable.Range(0, 12).ToDictionary(tick => tick, tick => new List<int> { 60 });
+		musicData[8].Add(1100);
+		GameScene scene = startTrack(musicData, 0.25f, true);
+		List<float> noteTimes = new List<float>();
+		while (noteTimes.Count < 10 && scene.gameTime < 30) {
+			scene.run(GameScene.frameTime);
+			if (scene.soundedNotes.Count > noteTimes.Count) {
+				noteTimes.Add(scene.gameTime);
+			}
+		}
+		Assert.InRange(noteTimes[8] - noteTimes[7], 0.2f, 0.3f);
+		Assert.InRange(noteTimes[9] - noteTimes[8], 0.9f, 1.1f);
+	}
 }
