@@ -161,6 +161,10 @@ public class GameScene {
 		return position;
 	}
 
+	static readonly Dictionary<string, char> markSprites = new Dictionary<string, char> {
+		["minus"] = '-', ["percent"] = '%', ["dot"] = '.', ["colon"] = ':', ["apostrophe"] = '\''
+	};
+
 	// Reads a text back from its letter images, left to right; a gap of a space's width between two is a space.
 	static string readText(IEnumerable<Image> images) {
 		StringBuilder text = new StringBuilder();
@@ -173,10 +177,10 @@ public class GameScene {
 			}
 			lastRight = letter.anchoredPosition.x + halfWidth;
 			string spriteName = letter.GetComponent<Image>().sprite.name.Replace("Letters/", "");
-			string[] marks = { "minus-", "percent%", "dot.", "colon:", "apostrophe'" };
-			string mark = marks.FirstOrDefault(m => m.StartsWith(spriteName) && m.Length == spriteName.Length + 1);
-			char letterChar = mark != null ? mark[mark.Length - 1] : spriteName[spriteName.Length - 1];
-			text.Append(spriteName.StartsWith("upper") ? char.ToUpper(letterChar) : letterChar);
+			if (!markSprites.TryGetValue(spriteName, out char letterChar)) {
+				letterChar = spriteName.StartsWith("upper") ? char.ToUpper(spriteName[spriteName.Length - 1]) : spriteName[spriteName.Length - 1];
+			}
+			text.Append(letterChar);
 		}
 		return text.ToString();
 	}
