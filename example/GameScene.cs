@@ -146,8 +146,8 @@ public class GameScene {
 		}
 		string menu = this.buttons["play"].inSight() ? "main menu" : this.buttons["unlock"].inSight() ? "unlock menu" : "none";
 		this.output.AppendLine("menu panel up: " + menu + "; shows: " + string.Join(", ", shown));
-		IEnumerable<Vector3> blocks = GameObject.FindObjectsOfType<SoundBlockController>().Select(block => block.transform.position);
-		if (blocks.Any()) {
+		List<Vector3> blocks = GameObject.FindObjectsOfType<SoundBlockController>().Select(block => block.transform.position).ToList();
+		if (blocks.Count > 0) {
 			this.output.AppendLine("blocks: " + string.Join(" ", blocks.OrderBy(p => -p.y).Select(p => string.Format(CultureInfo.InvariantCulture, "({0:0.0}, {1:0.0})", p.x, p.y))));
 		}
 	}
