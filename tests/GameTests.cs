@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -25,7 +26,10 @@ public class GameTests {
 	[Fact]
 	public void startShowsTheSpeedAndTheFirstTrackTile() {
 		PlayerPrefs.UseFile(null);
+		CultureInfo deviceCulture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("sv-SE");
 		string screen = new GameScene().command("");
+		CultureInfo.CurrentCulture = deviceCulture;
 		Assert.Contains("text \"x 1.0\"", screen);
 		Assert.Contains("text \"LOVE'S GREETING\" at (0, 150)", screen);
 		Assert.Contains("text \"Elgar\" at (0, 0)", screen);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Advertisements;
@@ -53,12 +54,16 @@ public class ScriptTests {
 		Assert.Equal("lower_a", shownSprites(panel));
 		Assert.Equal(-85 * 0.5f * 0.8f + 85 * 0.5f * 0.4f, letters[2].anchoredPosition.x, 3);
 
+		// a device whose culture writes a decimal comma and its own minus sign still shows the dot and the minus
+		CultureInfo deviceCulture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("sv-SE");
 		displayer.displayIntNumber(-42, 50, TextDirection.center);
 		Assert.Equal("minus digit_4 digit_2", shownSprites(panel));
 		displayer.displayFloatNumber(3.14159f, 50, TextDirection.center, 2);
 		Assert.Equal("digit_3 dot digit_1 digit_4", shownSprites(panel));
-		displayer.displayPercentageNumber(7f, 50, TextDirection.center, 0);
-		Assert.Equal("digit_7 percent", shownSprites(panel));
+		displayer.displayPercentageNumber(7.5f, 50, TextDirection.center, 1);
+		Assert.Equal("digit_7 dot digit_5 percent", shownSprites(panel));
+		CultureInfo.CurrentCulture = deviceCulture;
 		displayer.displayTimeNumber(2, 5, 50, TextDirection.center);
 		Assert.Equal("digit_0 digit_2 colon digit_0 digit_5", shownSprites(panel));
 		displayer.clearDisplayedString();

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -172,7 +173,7 @@ public class MainController : MonoBehaviour {
 
 	public void displayCurSpeed()
 	{
-		this.speedDisplayer.displayString("x " + this.curSpeedValue.ToString("0.0"), 30, TextDirection.center);
+		this.speedDisplayer.displayString("x " + this.curSpeedValue.ToString("0.0", CultureInfo.InvariantCulture), 30, TextDirection.center);
 	}
 
 	private void updateTrackLength()

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -216,7 +217,7 @@ public class StringDisplayer {
 	}
 
 	public float displayIntNumber (int numberValue, float pFontHeight, TextDirection textDir) {
-		return displayString (numberValue.ToString (), pFontHeight, textDir);
+		return displayString (numberValue.ToString (CultureInfo.InvariantCulture), pFontHeight, textDir);
 	}
 	string getFormatString(int decimalCount) {
 		string retString = "0";
@@ -230,10 +231,10 @@ public class StringDisplayer {
 		return retString;
 	}
 	public float displayFloatNumber (float numberValue, float pFontHeight, TextDirection textDir, int decimalCount) {
-		return displayString (numberValue.ToString (getFormatString(decimalCount)), pFontHeight, textDir);
+		return displayString (numberValue.ToString (getFormatString(decimalCount), CultureInfo.InvariantCulture), pFontHeight, textDir);
 	}
 	public float displayPercentageNumber (float percentageValue, float pFontHeight, TextDirection textDir, int decimalCount) {
-		return displayString (percentageValue.ToString (getFormatString(decimalCount)) + "%", pFontHeight, textDir);
+		return displayString (percentageValue.ToString (getFormatString(decimalCount), CultureInfo.InvariantCulture) + "%", pFontHeight, textDir);
 	}
 
 	public float displayTimeNumber (int minValue, int secValue, float pFontHeight, TextDirection textDir) {
