@@ -107,7 +107,12 @@ public class GameTests {
 	public void autoPlaySoundsAFreeTracksNotesInOrderToItsEnd() {
 		GameScene scene = startGame();
 		press(scene, "next", 3);
-		Assert.Contains("menu panel up: none; shows: stop, pause, auto play mark", scene.command("auto"));
+		// the blocks wait for the sounds, here 1.2 s in loading
+		AudioClip.loadSecondsForTest = 1.2f;
+		Assert.Contains("menu panel up: none; shows: stop, pause", scene.command("auto"));
+		AudioClip.loadSecondsForTest = 0;
+		Assert.DoesNotContain("blocks:", scene.command(""));
+		Assert.Contains("shows: stop, pause, auto play mark", scene.command(""));
 		Assert.Contains("shows: close, track over image", scene.command("wait 15"));
 		TrackFactor trackFactor = MusicTrackManager.getTrackFactor(3);
 		Assert.Equal(trackFactor.musicData.OrderBy(pair => pair.Key).SelectMany(pair => pair.Value).Select(code => ((SC)code).ToString()), scene.soundedNotes);
@@ -120,6 +125,12 @@ public class GameTests {
 	[Fact]
 	public void pauseHoldsTheBlocksResumeMovesThemOnAndStopEndsTheTrack() {
 		GameScene scene = startGame();
+		// a stop while the sounds still load keeps the track from starting
+		AudioClip.loadSecondsForTest = 1.2f;
+		scene.command("play");
+		AudioClip.loadSecondsForTest = 0;
+		scene.command("stop");
+		Assert.DoesNotContain("blocks:", scene.command("wait 1"));
 		scene.command("play");
 		string pausedBlocks = blocksOf(scene.command("pause"));
 		Assert.Equal(pausedBlocks, blocksOf(scene.command("wait 2")));

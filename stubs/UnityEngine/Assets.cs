@@ -80,14 +80,18 @@ namespace UnityEngine {
 		Unloaded, Loading, Loaded, Failed
 	}
 
+	// A clip loads at once, unless a test sets how many seconds of game time a background load takes.
 	public class AudioClip : Object {
+		public static float loadSecondsForTest;
 		internal string filePath;
 		byte[] audioData;
+		float loadedTime;
 
-		public AudioDataLoadState loadState => this.audioData == null ? AudioDataLoadState.Unloaded : AudioDataLoadState.Loaded;
+		public AudioDataLoadState loadState => this.audioData == null ? AudioDataLoadState.Unloaded : Time.time < this.loadedTime ? AudioDataLoadState.Loading : AudioDataLoadState.Loaded;
 
 		public bool LoadAudioData() {
 			this.audioData = File.ReadAllBytes(this.filePath);
+			this.loadedTime = Time.time + loadSecondsForTest;
 			return true;
 		}
 

@@ -99,6 +99,7 @@ namespace UnityEngine {
 		// Runs one frame: Start once on each behaviour of an active object before its first Update, then Update.
 		public static void RunFrame(float deltaTime) {
 			Time.deltaTime = deltaTime;
+			Time.time += deltaTime;
 			List<MonoBehaviour> behaviours = sceneObjects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
 			foreach (MonoBehaviour behaviour in behaviours) {
 				if (startedBehaviours.Add(behaviour)) {

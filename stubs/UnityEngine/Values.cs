@@ -96,6 +96,7 @@ namespace UnityEngine {
 
 	public static class Time {
 		public static float deltaTime { get; internal set; }
+		public static float time { get; internal set; }
 	}
 
 	// The host sets the size; a phone's portrait screen until then.

@@ -37,6 +37,7 @@ public class MainController : MonoBehaviour {
 
 	private int showMessageTimerKey = -1;
 	private int hideMessageTimerKey = -1;
+	private int startTrackTimerKey = -1;
 
 	private int curTrackIndex
 	{
@@ -94,7 +95,7 @@ public class MainController : MonoBehaviour {
 	{
 		TrackFactor trackFactor = MusicTrackManager.getTrackFactor(trackIndex);
 		soundManager.prepareAudioClips(trackFactor.scSet);
-		TimerController.setTimeout(0.5f, false, () => {
+		this.startTrackTimerKey = TimerController.setTimeout(0.5f, false, () => {
 			this.checkIfSoundManagerPreparedAndStartTrack(trackFactor, pIsAutoPlay);
 		});
 	}
@@ -107,8 +108,8 @@ public class MainController : MonoBehaviour {
 		}
 		else
 		{
-			TimerController.setTimeout(0.2f, false, () => {
-				soundBlockManager.startTrack(trackFactor, curSpeedValue, pIsAutoPlay);;
+			this.startTrackTimerKey = TimerController.setTimeout(0.2f, false, () => {
+				this.checkIfSoundManagerPreparedAndStartTrack(trackFactor, pIsAutoPlay);
 			});
 		}
 	}
@@ -278,6 +279,7 @@ public class MainController : MonoBehaviour {
 		}
 
 		curGameStatus = GameStatus.MainMenu;
+		TimerController.clearTimeout(this.startTrackTimerKey);
 		this.soundBlockManager.stopTrack();
 
 		this.miniCloseBtn.SetActive(false);
