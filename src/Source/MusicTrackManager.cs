@@ -27,16 +27,16 @@ public partial class MusicTrackManager {
             else
             {
 
-                int curTickThickness = blockCount + musicSetList[i];
-                if (!pData.ContainsKey(curTickThickness))
+                int curTickIndex = blockCount + musicSetList[i];
+                if (!pData.ContainsKey(curTickIndex))
                 {
-                    pData.Add(curTickThickness, new List<int>());
+                    pData.Add(curTickIndex, new List<int>());
                 }
 
                 int tmpScNum = musicSetList[i+1] + codeAdjust;
 
                 bool hasOverlap = false;
-                for(int checkPrevTickThick = Mathf.CeilToInt(pTickPerBlock), tickCheck = curTickThickness; tickCheck > curTickThickness - checkPrevTickThick ; --tickCheck)
+                for(int checkPrevTickCount = Mathf.CeilToInt(pTickPerBlock), tickCheck = curTickIndex; tickCheck > curTickIndex - checkPrevTickCount ; --tickCheck)
                 {
                     if (pData.ContainsKey(tickCheck))
                     {
@@ -55,7 +55,7 @@ public partial class MusicTrackManager {
 
                 if(!hasOverlap)
                 {
-                    pData[curTickThickness].Add(tmpScNum);
+                    pData[curTickIndex].Add(tmpScNum);
 
                     if (tmpScNum < 1000)
                     {
