@@ -9,9 +9,9 @@ public class AdvertisementController
     private static ADSuccessDelegate successDelegate;
     private static ADFailDelegate failDelegate;
 
-    public static void initAdvertisement(string appleAppStoreId, string googlePlayStoreId)
+    public static void initAdvertisement(string appleGameId, string googleGameId)
     {
-        Advertisement.Initialize(googlePlayStoreId);
+        Advertisement.Initialize(googleGameId);
     }
 
     public static bool isRewardVideoReady()
