@@ -260,11 +260,10 @@ public class StringDisplayer {
 
 		float heightRatio = fontHeight / 100f;
 
-		char[] charArr = stringToDisplay.ToCharArray ();
 		List<char> validCharList = new List<char> ();
 		float startPos = 0f;
 		float totalStringWidth = 0f;
-		foreach(char c in charArr) {
+		foreach(char c in stringToDisplay) {
 			if(charSpriteDic.ContainsKey(c)) {
 				totalStringWidth += charSpriteDic [c].width * heightRatio * validWidthRatio;
 				validCharList.Add (c);
